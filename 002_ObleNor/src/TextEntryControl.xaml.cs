@@ -1,0 +1,30 @@
+using System;
+using System.Windows;
+using System.Windows.Controls;
+using ObleNor.ViewModel.Input.Base;
+
+namespace ObleNor
+{
+    public class TextEntryViewModel : BaseEntryViewModel
+    {
+        private string _text;
+        public string Value
+        {
+            get { return _text; }
+            set
+            {
+                // Ordinal comparison, so a difference in case alone counts as a change.
+                if (String.Equals(_text, value, StringComparison.Ordinal))
+                    return;
+
+                _text = value;
+                // Only IsValid is announced, so validity is re-evaluated on each distinct text.
+                RaisePropertyChanged(nameof(IsValid));
+            }
+        }
+
+        public TextEntryViewModel() : base()
+        {
+        }
+    }
+}
