@@ -5,14 +5,11 @@ using System.Linq;
 using System.Windows;
 using System.Windows.Documents;
 using static ObleNor.WatertableGenerator;
-using DrawingControl;
 using Newtonsoft.Json.Linq;
-using ObleNor.ViewModel.Application.Project.Helpers;
 using ObleNor.ViewModel.Application.Explorer;
 using static ObleNor.MousePointerCoordinates;
 using static System.Collections.Specialized.BitVector32;
 using System.Windows.Forms;
-using OCCViewer;
 using System.Windows.Interop;
 using System.Security.Policy;
 using System.Runtime.ConstrainedExecution;
@@ -697,6 +694,16 @@ namespace ObleNor
                 }
             }
             return res;
+        }
+        /// <summary>
+        /// Orders the points along the section, as OrderPointsByLocalX does, and replaces the
+        /// caller's list with the ordered one. A water line needs at least two drawable points,
+        /// one of them on the boundary.
+        /// </summary>
+        public bool IsValidForDrawing(ref List<WaterDrawerPoint> validPoints)
+        {
+            SliceItem.Properties.WaterDrawerPoints.OrderPointsByLocalX(ref validPoints);
+            return validPoints.Count(p => !p.IsEmpty) > 1 && validPoints.Any(p => p.IsOnBoundary);
         }
         /// <summary>
         /// Redrawing gives each point a new hash, which must be stored for later hiding. The view

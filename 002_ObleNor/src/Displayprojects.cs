@@ -1,5 +1,4 @@
 using ObleNor.ViewModel.Application.Explorer;
-using OCCTProxy;
 using System.Windows;
 using System.ComponentModel;
 using System.Reflection;

@@ -30,6 +30,8 @@ namespace ObleNor {
 
     public Explorer(ApplicationViewModel app) {
       Items = new ObservableCollection<Project>();
+      // Items hides the TabControl's own Items, so the tabs are shown through ItemsSource.
+      ItemsSource = Items;
       log.Debug($"Constructed: Explorer");
       ViewModel = app;
     }

@@ -354,6 +354,138 @@ namespace ObleNor
 
         }
 
+        /// <summary>
+        /// Keeps the definition read from the JSON. A null definition, from an empty file, stays
+        /// null, and the caller then builds nothing.
+        /// </summary>
+        public void InitParameters(SimulationInputDefinition inputParameters)
+        {
+            InputParameters = inputParameters;
+        }
+
+        /// <summary>
+        /// Creates the matrix with every row of AddInputParameters and fills the rows that do not
+        /// depend on the homogeneous or non-homogeneous processing. FaceAngle, RoadAngle,
+        /// RoadPosition, MinBermWidth and max_beta_plan_geometry_lim stay empty for
+        /// ProcessHomogenous and ProcessNonHomogenous. H_load keeps its text. Must run after
+        /// GetSimulationCase, whose case and material counts are written here.
+        /// Each bench in Material_Order is one segment, so a row has N_Segments + 1 columns. The
+        /// materials are the layers named in Material_Order, by ascending Id.
+        /// </summary>
+        public void BuildInitialInputMatrix(SimulationInputDefinition inputParameters)
+        {
+            // New dictionaries each time, because AddInputParameters cannot add its keys twice.
+            InputMatrix = new Dictionary<string, string>();
+            RequiredParamsForProcessing = new Dictionary<string, string>();
+            AddInputParameters();
+
+            GeneralProperties = inputParameters.GeneralProperties;
+            OptimiserProperties = inputParameters.OptimiserSettings;
+
+            N_Layers = inputParameters.Layers.Count;
+            N_Benches = GeneralProperties.Material_Order.Count;
+            N_Segments = N_Benches;
+            N_Points = N_Segments + 1;
+            // The -99 pair written by PropertyDefinition means no roads.
+            N_Roads = GeneralProperties.RoadVertical.Contains(-99) ? 0 : GeneralProperties.RoadVertical.Count;
+            // Every bench but one ends on a berm or a road. Example: 3 benches and no roads give 2
+            // berms.
+            N_Berms = N_Benches - N_Roads - 1;
+
+            List<Layer> materials = inputParameters.Layers.Where(l => GeneralProperties.Material_Order.Contains(l.Id)).OrderBy(l => l.Id).ToList();
+
+            // Phi and cohesion of the Mohr-Coulomb materials only, by ascending Id.
+            List<double> phi = new List<double>();
+            List<double> cohesion = new List<double>();
+            foreach (double id in GetSortedMCLayerIDs(materials))
+            {
+                MohrCoulomb mohrCoulomb = materials.First(l => l.Id == id).StrengthModel.MohrCoulomb;
+                phi.Add(mohrCoulomb.Phi);
+                cohesion.Add(mohrCoulomb.Cohesion);
+            }
+            WriteVectorProperty("Phi", phi);
+            WriteVectorProperty("Cohesion", cohesion);
+            WriteVectorProperty("UnitWeight", materials.Select(l => l.BenchProperties.UnitWeight).ToList());
+
+            // Hoek-Brown rows have one column per material, and a Mohr-Coulomb material's column
+            // holds its -1000 - Id notation. With no Hoek-Brown material they hold only -98.
+            string[] hoekBrownRows = { "Sigma_ci", "GeologicalStrengthIndex", "m_i", "DisturbanceFactor", "Sigma3_max" };
+            if (HB_materials > 0)
+            {
+                bool putComma = false;
+                foreach (Layer layer in materials)
+                {
+                    if (layer.StrengthModel.SelectedModel == "Hoek-Brown")
+                    {
+                        HoekBrown hoekBrown = layer.StrengthModel.HoekBrown;
+                        // An unavailable Sigma3_max is written as -1, as its entry asks.
+                        double[] values = { hoekBrown.Sigma_ci, hoekBrown.GeologicalStrengthIndex, hoekBrown.m_i, hoekBrown.DisturbanceFactor, hoekBrown.Sigma3_max ?? -1 };
+                        for (int i = 0; i < hoekBrownRows.Length; i++)
+                        {
+                            InputMatrix[hoekBrownRows[i]] += (putComma ? "," : "") + values[i].ToString("0.####");
+                        }
+                    }
+                    else
+                    {
+                        SetMCNotationForMixedCase(layer.Id, putComma);
+                    }
+                    putComma = true;
+                }
+                foreach (string row in hoekBrownRows)
+                {
+                    for (int i = materials.Count; i < N_Segments + 1; i++)
+                    {
+                        InputMatrix[row] += ",-98";
+                    }
+                }
+            }
+            else
+            {
+                foreach (string row in hoekBrownRows)
+                {
+                    WriteSingleEntryProperty(row, "-98");
+                }
+            }
+
+            // One entry per bench, taken from the layer named in Material_Order, or -98 when no
+            // layer has that Id. The number of segments closes each list.
+            foreach (double id in GeneralProperties.Material_Order)
+            {
+                Layer layer = inputParameters.Layers.FirstOrDefault(l => l.Id == id);
+                RequiredParamsForProcessing["MinBermWidth"] += (layer != null ? layer.BenchProperties.MinBermWidth : -98) + ",";
+                RequiredParamsForProcessing["BenchFaceAngle"] += (layer != null ? layer.BenchProperties.BenchFaceAngle : -98) + ",";
+            }
+            RequiredParamsForProcessing["MinBermWidth"] += N_Segments;
+            RequiredParamsForProcessing["BenchFaceAngle"] += N_Segments;
+
+            WriteSingleEntryProperty("SlopeHeight", GeneralProperties.SlopeHeight.ToString());
+            WriteSingleEntryProperty("FoS", GeneralProperties.FoS.ToString());
+            WriteSingleEntryProperty("n_points", N_Points.ToString());
+            WriteSingleEntryProperty("StartProfile", OptimiserProperties.StartProfile);
+            WriteSingleEntryProperty("SurchargeLoad", GeneralProperties.SurchargeLoad.ToString());
+            WriteSingleEntryProperty("InclinationSurchargeLoad", GeneralProperties.InclinationSurchargeLoad.ToString());
+            WriteSingleEntryProperty("SurchargeDistanceFromCrest", GeneralProperties.SurchargeDistanceFromCrest.ToString());
+            WriteSingleEntryProperty("mc_materials_number", MC_materials.ToString());
+            WriteVectorProperty("MaterialOrder", GeneralProperties.Material_Order);
+            WriteSingleEntryProperty("Case", SimulationCase.ToString());
+            WriteSingleEntryProperty("MaxFoSIterations", OptimiserProperties.MaxFoSIterations.ToString());
+            WriteSingleEntryProperty("FoSTolerance", OptimiserProperties.FoSTolerance.ToString());
+            WriteSingleEntryProperty("NWorkers", OptimiserProperties.NWorkers.ToString());
+            // Without a water table both rows hold only -98.
+            WriteVectorProperty("Watertable_X", inputParameters.Watertable.X_water ?? new List<double>());
+            WriteSingleEntryProperty("hb_materials_number", HB_materials.ToString());
+            WriteSingleEntryProperty("StartOSA", OptimiserProperties.StartOSA.ToString());
+            WriteSingleEntryProperty("PowerFitType", OptimiserProperties.PowerFitType);
+            WriteVectorProperty("Watertable_Z", inputParameters.Watertable.Z_water ?? new List<double>());
+            WriteSingleEntryProperty("GridResolution", OptimiserProperties.GridResolution.ToString());
+            WriteSingleEntryProperty("TensionCrack", GeneralProperties.TensionCrack.ToString());
+            WriteSingleEntryProperty("TolBind", OptimiserProperties.TolBind.ToString());
+            WriteSingleEntryProperty("MaxIterations", OptimiserProperties.MaxIterations.ToString());
+            WriteSingleEntryProperty("MeshTolerance", OptimiserProperties.MeshTolerance.ToString());
+            WriteSingleEntryProperty("Threshold1", OptimiserProperties.Threshold1.ToString());
+            WriteSingleEntryProperty("SimulationName", inputParameters.SimulationName);
+        }
+
         #endregion InputFileProcessing
 
         public bool IsSimulationHomogeneous()

@@ -1,6 +1,5 @@
 using ObleNor.ViewModel.Application.Explorer;
 using ObleNor.ViewModel.Input;
-using OCCTProxy;
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
@@ -157,7 +156,7 @@ namespace ObleNor
                                 // OCAF stores the flag as a real: 1.0 means shown and 0.0 means
                                 // hidden. It is written before the C# property so both agree once
                                 // the call returns.
-                                sectionItem.View.setSectionOCAFProperties(sectionItem.tag, (string)"CrestDisplay", checkedState == true ? 1.0 : 0.0);
+                                sectionItem.View.setSectionOCAFProperties((IntPtr)sectionItem.tag, (string)"CrestDisplay", checkedState == true ? 1.0 : 0.0);
                                 sectionItem.Properties.DisplayCrestChecked = checkedState;
                             }
                         }
@@ -213,9 +212,9 @@ namespace ObleNor
                 // The existing intersection points, bench lines, slope region and piezometric line
                 // are hidden before benches are rebuilt for the new side.
                 sectionItem.View.EraseIntersectionPoints();
-                sectionItem.View.HideBenchLines(sectionItem.tag);
-                sectionItem.View.HideSliceItemShape(sectionItem.tag, "Slope_region");
-                sectionItem.View.HideSliceItemShape(sectionItem.tag, "Piezometric_line");
+                sectionItem.View.HideBenchLines((int)sectionItem.tag);
+                sectionItem.View.HideSliceItemShape((IntPtr)sectionItem.tag, "Slope_region");
+                sectionItem.View.HideSliceItemShape((IntPtr)sectionItem.tag, "Piezometric_line");
 
                 //Unregister the points at one by one
                 List<WaterDrawerPoint> confirmedValidPoints = sectionItem.Properties.WaterDrawerPoints.confirmedValidPoints;
@@ -226,7 +225,7 @@ namespace ObleNor
                     {
                         // Water points are hidden by their position in the list, starting at 0,
                         // together with their stored hash codes.
-                        sectionItem.View.HideWaterPoint(outerIndex, sectionItem.tag, confirmedValidPoint.HashCode);
+                        sectionItem.View.HideWaterPoint(outerIndex, (IntPtr)sectionItem.tag, confirmedValidPoint.HashCode);
                         outerIndex++;
                     }
                 }
@@ -249,7 +248,7 @@ namespace ObleNor
                 {
                     if (sectionItem.Properties.SlopeHeight.Value != null)
                     {
-                        sectionItem.View.UpdateBenches(sectionItem.tag, sectionItem.Properties.CrestPosition.GetValue(), 
+                        sectionItem.View.UpdateBenches((IntPtr)sectionItem.tag, sectionItem.Properties.CrestPosition.GetValue(), 
                             (double)sectionItem.Properties.SlopeHeight.Value, SlopeSide, benchDef, 
                             OutputArgs, UpdatedMaterialOrder, BenchHeight, BenchZs, BenchStartXs, BenchEndZs,
                             DisplayCrestChecked);
@@ -508,7 +507,7 @@ namespace ObleNor
             if (BndObj.LastSelectedSectionItem.Properties.Benches_GlobalZ.Count > 0 &&
                 SlopeHeight != null)
             {
-                BndObj.LastSelectedSectionItem.View.HideWaterPointsAndLine(BndObj.LastSelectedSectionItem.tag);
+                BndObj.LastSelectedSectionItem.View.HideWaterPointsAndLine((IntPtr)BndObj.LastSelectedSectionItem.tag);
                 List<WaterDrawerPoint> confirmedValidPoints = BndObj.LastSelectedSectionItem.Properties.WaterDrawerPoints.confirmedValidPoints;
                 if (confirmedValidPoints.Count > 0)
                 {
@@ -516,7 +515,7 @@ namespace ObleNor
                     {
                         // Stored point indexes start at 1, while HideWaterPoint takes a zero-based
                         // position.
-                        BndObj.LastSelectedSectionItem.View.HideWaterPoint(confirmedValidPoint.Index - 1, BndObj.LastSelectedSectionItem.tag, confirmedValidPoint.HashCode);
+                        BndObj.LastSelectedSectionItem.View.HideWaterPoint(confirmedValidPoint.Index - 1, (IntPtr)BndObj.LastSelectedSectionItem.tag, confirmedValidPoint.HashCode);
                     }
                 }
 
@@ -563,7 +562,7 @@ namespace ObleNor
 
                 List<IntPtr> outValue1 = new List<IntPtr>();
                 List<IntPtr> outValue2 = new List<IntPtr>();
-                BndObj.LastSelectedSectionItem.View.GetWaterPointXYZFromXZ(Point_X, Point_Z, outValue1, outValue2, BndObj.LastSelectedSectionItem.tag);
+                BndObj.LastSelectedSectionItem.View.GetWaterPointXYZFromXZ(Point_X, Point_Z, outValue1, outValue2, (int)BndObj.LastSelectedSectionItem.tag);
 
                 if (outValue1.Count > 0 && outValue2.Count > 0)
                 {
@@ -576,13 +575,13 @@ namespace ObleNor
                     Point_Y = convertToDouble(outValue1[2].ToInt64(), outValue1[3].ToInt32());
                     Point_Z = convertToDouble(outValue1[4].ToInt64(), outValue1[5].ToInt32());
 
-                    BndObj.LastSelectedSectionItem.View.DrawConfirmedWaterPoint(Point_X, Point_Y, Point_Z, BndObj.LastSelectedSectionItem.tag, outValue2);
+                    BndObj.LastSelectedSectionItem.View.DrawConfirmedWaterPoint(Point_X, Point_Y, Point_Z, (IntPtr)BndObj.LastSelectedSectionItem.tag, outValue2);
 
                     // outValue2[1] is the hash code that HideWaterPoint later uses to find this
                     // drawn point.
                     outParam = outValue2[1].ToInt32();
 
-                    WaterDrawerPoint wDr = new WaterDrawerPoint(Point_X, Point_Y, Point_Z, isFirstPlace: false, index: index, isPivotPoint: false);
+                    WaterDrawerPoint wDr = new WaterDrawerPoint(Point_X, Point_Y, Point_Z, isOnBoundary: false, benchLineIndex: index, isSetByUser: false);
                     wDr.HashCode = outParam;
                     wDr.IsToePoint = true;
 

@@ -291,18 +291,18 @@ namespace ObleNor
             var scatterplotUB = plotObj.Plot.Add.Scatter(plotInfo[0].ToArray(), plotInfo[1].ToArray());
             scatterplotUB.MarkerStyle.Shape = MarkerShape.Cross;
             scatterplotUB.MarkerSize = 10;
-            scatterplotUB.MarkerStyle.Fill.Color = ScottPlot.Color.FromHex("#008000");
-            scatterplotUB.MarkerStyle.Outline.Width = 1.5f;
-            scatterplotUB.MarkerStyle.Outline.Color = ScottPlot.Color.FromHex("#008000");
+            scatterplotUB.MarkerStyle.FillColor = ScottPlot.Color.FromHex("#008000");
+            scatterplotUB.MarkerStyle.OutlineWidth = 1.5f;
+            scatterplotUB.MarkerStyle.OutlineColor = ScottPlot.Color.FromHex("#008000");
             scatterplotUB.LineStyle = ScottPlot.LineStyle.None;
             scatterplotUB.Label = "UB";
 
             var scatterplotLB = plotObj.Plot.Add.Scatter(plotInfo[2].ToArray(), plotInfo[3].ToArray());
             scatterplotLB.MarkerStyle.Shape = MarkerShape.Cross;
             scatterplotLB.MarkerSize = 8;
-            scatterplotLB.MarkerStyle.Fill.Color = ScottPlot.Color.FromHex("#00FFFF");
-            scatterplotLB.MarkerStyle.Outline.Width = 1.5f;
-            scatterplotLB.MarkerStyle.Outline.Color = ScottPlot.Color.FromHex("#00FFFF");
+            scatterplotLB.MarkerStyle.FillColor = ScottPlot.Color.FromHex("#00FFFF");
+            scatterplotLB.MarkerStyle.OutlineWidth = 1.5f;
+            scatterplotLB.MarkerStyle.OutlineColor = ScottPlot.Color.FromHex("#00FFFF");
             scatterplotLB.LineWidth = 0;
             scatterplotLB.Label = "LB";
 
@@ -310,7 +310,7 @@ namespace ObleNor
             var optimalProfile = plotObj.Plot.Add.Scatter(plotInfo[4].ToArray(), plotInfo[5].ToArray());
             optimalProfile.MarkerStyle.Shape = MarkerShape.FilledCircle;
             optimalProfile.MarkerSize = 8;
-            optimalProfile.MarkerStyle.Fill.Color = ScottPlot.Color.FromHex("#8B4513");
+            optimalProfile.MarkerStyle.FillColor = ScottPlot.Color.FromHex("#8B4513");
             optimalProfile.LineWidth = 2;
             optimalProfile.LineStyle.Color = ScottPlot.Color.FromHex("#8B4513");
             optimalProfile.Label = "optimal profile";
@@ -398,15 +398,15 @@ namespace ObleNor
                 for (int i = 0; i < plotInfo[xforcelist].Count; i++)
                 {
                     ScottPlot.Plottables.Arrow arrow = plotObj.Plot.Add.Arrow(plotInfo[xforcelist - 3][i], plotInfo[xforcelist - 2][i], plotInfo[xforcelist - 1][i], plotInfo[xforcelist][i]);
-                    arrow.Color = ScottPlot.Color.FromHex("#000000");
+                    arrow.ArrowFillColor = arrow.ArrowLineColor = ScottPlot.Color.FromHex("#000000");
                     arrow.ArrowheadLength = 9;
                     arrow.ArrowheadWidth = 6;
-                    arrow.LineWidth = 2;
+                    arrow.ArrowLineWidth = 2;
                 }
             }
 
             plotObj.Plot.ShowLegend();
-            plotObj.Plot.Legend.Font.Size = 12;
+            plotObj.Plot.Legend.FontSize = 12;
             plotObj.Plot.Legend.Location = Alignment.UpperRight;
             plotObj.Plot.XLabel("X_section [m]");
             plotObj.Plot.YLabel("Z_section [m]");
@@ -483,7 +483,7 @@ namespace ObleNor
             var scatterplotUB = plotObj.Plot.Add.Scatter(plotInfo[4].ToArray(), plotInfo[5].ToArray());
             scatterplotUB.MarkerStyle.Shape = MarkerShape.FilledCircle;
             scatterplotUB.MarkerSize = 7;
-            scatterplotUB.MarkerStyle.Fill.Color = ScottPlot.Color.FromHex("#000000");
+            scatterplotUB.MarkerStyle.FillColor = ScottPlot.Color.FromHex("#000000");
             scatterplotUB.LineWidth = 2;
             scatterplotUB.LineStyle.Color = ScottPlot.Color.FromHex("#0000FF");
             scatterplotUB.Label = "optimal profile";
@@ -532,7 +532,7 @@ namespace ObleNor
 
 
             plotObj.Plot.ShowLegend();
-            plotObj.Plot.Legend.Font.Size = 12;
+            plotObj.Plot.Legend.FontSize = 12;
             plotObj.Plot.Legend.Location = Alignment.UpperRight;
             plotObj.Plot.XLabel("x [m]");
             plotObj.Plot.YLabel("z [m]");

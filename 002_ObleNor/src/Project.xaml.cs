@@ -160,6 +160,7 @@ namespace ObleNor
             }
         }
         public OCCViewer myOCCViewer { get; }
+        public IFolder Folder { get; }
 
         private bool _IsCheckBoxVisible;
         public bool IsCheckBoxVisible
@@ -235,13 +236,16 @@ namespace ObleNor
         }
         /// <summary>
         /// IsSelected shares the _IsExpanded backing field with IsExpanded, so selecting the tab
-        /// expands it and deselecting collapses it.
+        /// expands it and deselecting collapses it. It hides TabItem.IsSelected: the setter also
+        /// sets that one, and a change of that one (a tab click, the tree) comes back here through
+        /// OnSelected and OnUnselected.
         /// </summary>
         public bool IsSelected
         {
             get { return _IsExpanded; }
             set
             {
+                base.IsSelected = value;
                 if (_IsExpanded == value)
                 {
                     return;
@@ -249,6 +253,16 @@ namespace ObleNor
                 setIsExpanded(value);
                 RaisePropertyChanged("IsSelected");
             }
+        }
+        protected override void OnSelected(RoutedEventArgs e)
+        {
+            base.OnSelected(e);
+            IsSelected = true;
+        }
+        protected override void OnUnselected(RoutedEventArgs e)
+        {
+            base.OnUnselected(e);
+            IsSelected = false;
         }
 
         /// <summary>
@@ -651,6 +665,88 @@ namespace ObleNor
                         }
                         count++;
                     }
+                }
+            }
+        }
+
+        /// <summary>
+        /// Fills "Cross-Sections" with the stored sections and their layers. Everything is read
+        /// before the items are built, because building them writes their starting values to the
+        /// document. The crest and then the slope height are set last, so the benches are built
+        /// from all the other values; the water points after them, since new benches cancel the
+        /// water table.
+        /// </summary>
+        public void LoadSlices()
+        {
+            var names = new List<string>();
+            var tags = new List<nint>();
+            View.LoadSlicesFromOCAF(names, tags);
+            for (int i = 0; i < names.Count; i++)
+            {
+                var propNames = new List<string>();
+                var propValues = new List<List<string>>();
+                View.LoadSlicePropertiesFromOCAF(tags[i], propNames, propValues);
+                var partNames = new List<string>();
+                var partTags = new List<nint>();
+                var partHashCodes = new List<nint>();
+                var partShapeTags = new List<nint>();
+                View.LoadSlicePartsFromOCAF(tags[i], partNames, partTags, partHashCodes, partShapeTags);
+                var partPropNames = new List<List<string>>();
+                var partPropValues = new List<List<string>>();
+                foreach (var partTag in partTags)
+                {
+                    partPropNames.Add(new List<string>());
+                    partPropValues.Add(new List<string>());
+                    View.LoadSlicePartPropertiesFromOCAF(partTag, tags[i], partPropNames.Last(), partPropValues.Last());
+                }
+
+                var sectionItem = new SectionItem(names[i], this, View, (int)tags[i]);
+                Slices.Add(sectionItem);
+                for (int j = 0; j < partNames.Count; j++)
+                {
+                    var ofShapeItem = Shapes.OfType<ShapeItem>().FirstOrDefault(shape => shape.tag == (int)partShapeTags[j]);
+                    var part = new SectionPart(partNames[j], this, View, (int)partTags[j], ofShapeItem, sectionItem, (int)partHashCodes[j]);
+                    sectionItem.Items.Add(part);
+                    for (int k = 0; k < partPropNames[j].Count; k++)
+                    {
+                        // The bench definition is the section's, which passes it on to every layer.
+                        object target = partPropNames[j][k] == "benchDef" ? (object)sectionItem.Properties : part.Properties;
+                        var property = target.GetType().GetProperty(partPropNames[j][k]);
+                        if (property.GetValue(target) is ViewModel.Input.NumberEntryViewModel number)
+                            number.Value = double.Parse(partPropValues[j][k], System.Globalization.CultureInfo.InvariantCulture);
+                        else
+                            property.SetValue(target, Enum.Parse(property.PropertyType, partPropValues[j][k]));
+                    }
+                }
+
+                // Values of -98 and below mark an empty entry.
+                foreach (var propName in propNames.OrderBy(name => name == "SlopeHeight" ? 2 : name == "CrestPosition" ? 1 : 0))
+                {
+                    var values = new List<double>();
+                    ConvertMultiPropertyArrayToDouble(propValues[propNames.IndexOf(propName)], ref values);
+                    var property = typeof(SectionItemProperties).GetProperty(propName);
+                    object entry = property?.GetValue(sectionItem.Properties);
+                    if (entry is ViewModel.Input.NumberEntryViewModel number && values[0] > -98)
+                        number.Value = values[0];
+                    else if (entry is TextEntryViewModel text && values[0] > -98)
+                        text.Value = values[0].ToString();
+                    else if (entry is bool)
+                        property.SetValue(sectionItem.Properties, values[0] == 1);
+                }
+                LoadRoads(propNames, propValues, sectionItem);
+
+                // Stored toe first and boundary point last, as X, Y, Z triples.
+                var water = new List<double>();
+                if (propNames.Contains("WaterPoints") && ConvertMultiPropertyArrayToDouble(propValues[propNames.IndexOf("WaterPoints")], ref water))
+                {
+                    for (int p = 0; p + 2 < water.Count; p += 3)
+                    {
+                        bool wasAdded = false;
+                        sectionItem.Properties.WaterDrawerPoints.AddConfirmedValidPoint(new WaterDrawerPoint(water[p], water[p + 1], water[p + 2], p > 0 && p + 3 == water.Count, p / 3, false), ref wasAdded);
+                    }
+                    var generator = new WatertableGenerator(sectionItem);
+                    generator.DrawNewPoints();
+                    generator.GenerateWaterTable();
                 }
             }
         }

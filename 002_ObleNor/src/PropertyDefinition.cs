@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Runtime.ExceptionServices;
 using System.Windows;
-using ObleNor.Presentation.Explorer;
 using ObleNor.Settings;
 using ObleNor.ViewModel.Application.Explorer;
 using ObleNor.ViewModel.Input;
@@ -37,7 +36,7 @@ namespace ObleNor
         /// </summary>
         public void AssignJSONProperties(string aFileName)
         {
-            OptimiserSettings OptimiserProperties = SliceItem.SliceSettings.OptimiserSettings;
+            Settings.OptimiserSettings OptimiserProperties = SliceItem.SliceSettings.OptimiserSettings;
             SectionItemProperties GeneralProperties = SliceItem.Properties;
             WaterDrawerPoints WaterTablePoints = SliceItem.Properties.WaterDrawerPoints;
             SimulationInputDefinition inputTemplate = SliceItem.SimulationInput.SimulationInputDef;
@@ -57,7 +56,7 @@ namespace ObleNor
 
         }
 
-        public void AssignOptimiserSettings(OptimiserSettings OptimiserProperties, SimulationInputDefinition inputTemplate)
+        public void AssignOptimiserSettings(Settings.OptimiserSettings OptimiserProperties, SimulationInputDefinition inputTemplate)
         {
             double aValue = 0;
 
@@ -156,6 +155,51 @@ namespace ObleNor
             }
             string jsonData = Newtonsoft.Json.JsonConvert.SerializeObject(sliceTemplate, Newtonsoft.Json.Formatting.Indented);
             System.IO.File.WriteAllText(aFileName, jsonData);
+        }
+
+        /// <summary>
+        /// Writes one layer per section part: its bench and strength-model properties, and its
+        /// outline in local X/Z as AssignSlicePoints gives it. An empty entry is written as 0,
+        /// except Sigma3_max, which stays null. Layers are appended, so the template must start
+        /// with none.
+        /// </summary>
+        public void AssignLayerProperties(SimulationInputDefinition inputTemplate)
+        {
+            foreach (SectionPart layer in SliceItem.Items)
+            {
+                Layer inLayer = new Layer();
+                SectionPartProperties layerProperties = layer.Properties;
+
+                inLayer.Name = layer.Name;
+                inLayer.Id = (int)layer.tag;
+                inLayer.BenchDefinedBy = layerProperties.benchDef.ToString();
+
+                inLayer.BenchProperties.BenchHeight = layerProperties.BenchHeight.GetValue();
+                inLayer.BenchProperties.MinBermWidth = layerProperties.MinBermWidth.GetValue();
+                inLayer.BenchProperties.UnitWeight = layerProperties.UnitWeight.GetValue();
+                inLayer.BenchProperties.BenchFaceAngle = layerProperties.BenchFaceAngle.GetValue();
+
+                inLayer.StrengthModel.SelectedModel = ConvertStrengthModelIDToName((int)layerProperties.strengthModel);
+                inLayer.StrengthModel.MohrCoulomb.Phi = layerProperties.Phi.GetValue();
+                inLayer.StrengthModel.MohrCoulomb.Cohesion = layerProperties.Cohesion.GetValue();
+                inLayer.StrengthModel.HoekBrown.Sigma_ci = layerProperties.Sigma_ci.GetValue();
+                inLayer.StrengthModel.HoekBrown.GeologicalStrengthIndex = layerProperties.GeologicalStrengthIndex.GetValue();
+                inLayer.StrengthModel.HoekBrown.m_i = layerProperties.m_i.GetValue();
+                inLayer.StrengthModel.HoekBrown.DisturbanceFactor = layerProperties.DisturbanceFactor.GetValue();
+                inLayer.StrengthModel.HoekBrown.Sigma3_max = layerProperties.Sigma3_max.Value;
+
+                List<List<double>> X_section = new List<List<double>>();
+                List<List<double>> Y_section = new List<List<double>>();
+                List<List<double>> Z_section = new List<List<double>>();
+                int iSlopeSide = this.SliceItem.Properties.SlopeSide ? 1 : 0;
+                this.SliceItem.View.AlignToXZAndMirrorLayer((IntPtr)(long)layer.tag, (IntPtr)(int)this.SliceItem.tag, X_section, Y_section, Z_section, iSlopeSide);
+
+                var (X, Z) = RemoveDuplicatesAndSync(X_section, Z_section);
+                inLayer.X_section = X;
+                inLayer.Z_section = Z;
+
+                inputTemplate.Layers.Add(inLayer);
+            }
         }
 
         /// <summary>

@@ -5,7 +5,6 @@ using System.Windows;
 using System.Collections.ObjectModel;
 using ObleNor.ViewModel.Application.Explorer;
 using ObleNor.ViewModel.Input;
-using OCCTProxy;
 using System.Collections.Specialized;
 using System.Windows.Controls;
 using System.ComponentModel;

@@ -1,11 +1,6 @@
-using GeometryMap;
-using ObleNor.Command.ProjectTree.Selected;
-using ObleNor.Pipelines;
 using ObleNor.ViewModel.Application.Explorer;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Converters;
-using OccProxy;
-using OCCTView_CS;
 using ScottPlot;
 using System;
 using System.Collections.ObjectModel;
@@ -29,7 +24,7 @@ namespace ObleNor
         private SectionItem _LastSelectedSectionItem = new SectionItem();
         private SectionPart _LastSelectedSectionPart = new SectionPart();
         private ShapeItem _LastSelectedShape = new ShapeItem();
-        private ShapeItem _LastSelectedSeporator = new ShapeItem();
+        private TypeSeporatorItem _LastSelectedSeporator = new TypeSeporatorItem("");
         private Project _LastSelectedProject = new Project();
         private Project _SelectedProject = new Project();
         private object _LastSelectedItem;
@@ -144,7 +139,7 @@ namespace ObleNor
                                     RaisePropertyChanged(nameof(LastSelectedSectionPart));
                                     break;
                                 case ObjectType.TypeSeporator:
-                                    LastSelectedSeporator = value as ShapeItem;
+                                    LastSelectedSeporator = value as TypeSeporatorItem;
                                     LastSelectedObjectType = ObjectType.TypeSeporator;
                                     RaisePropertyChanged(nameof(LastSelectedSeporator));
                                     break;
@@ -218,7 +213,7 @@ namespace ObleNor
                 RaisePropertyChanged(nameof(LastSelectedShape));
             }
         }
-        public ShapeItem LastSelectedSeporator
+        public TypeSeporatorItem LastSelectedSeporator
         {
             get
             {
@@ -287,6 +282,40 @@ namespace ObleNor
                 RaisePropertyChanged(nameof(LastSelectedObjectType));
                 RaisePropertyChanged(nameof(SelectedProject));
                 RaisePropertyChanged(nameof(LastSelectedItem));
+            }
+        }
+
+        private string _LastSelectedListViewComboBoxType;
+        public string LastSelectedListViewComboBoxType
+        {
+            get
+            {
+                return _LastSelectedListViewComboBoxType;
+            }
+            set
+            {
+                if (Equals(_LastSelectedListViewComboBoxType, value))
+                    return;
+
+                _LastSelectedListViewComboBoxType = value;
+                RaisePropertyChanged(nameof(LastSelectedListViewComboBoxType));
+            }
+        }
+
+        private bool _ListViewComboBoxChanged;
+        public bool ListViewComboBoxChanged
+        {
+            get
+            {
+                return _ListViewComboBoxChanged;
+            }
+            set
+            {
+                if (_ListViewComboBoxChanged == value)
+                    return;
+
+                _ListViewComboBoxChanged = value;
+                RaisePropertyChanged(nameof(ListViewComboBoxChanged));
             }
         }
 

@@ -84,7 +84,7 @@ namespace ObleNor
             // Starts true and is cleared by any unchecked item; a null item counts neither way.
             bool blnAllIsCheckedChecked = true; //enable/Display 3D_Model collection header 
             bool blnOnedAtleastItemIsEnabled = false;
-            foreach (var item in Project.Shapes)
+            foreach (ShapeItem item in Project.Shapes)
             {
                 if (item.IsChecked == false)
                 {

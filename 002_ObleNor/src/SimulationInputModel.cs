@@ -1,4 +1,3 @@
-using ObleNor.Presentation.Explorer;
 using ObleNor.Settings;
 using ObleNor.ViewModel.Application.Explorer;
 using System;
@@ -156,7 +155,7 @@ namespace ObleNor
         {
             SliceItem = slice;
             Name = slice.Name;
-            SimulationInputDefinition inputDef = new SimulationInputDefinition();
+            SimulationInputDef = new SimulationInputDefinition();
             JSONGeneratorTool = new JSONGenerator(slice);
             CSVGeneratorTool = new CSVGenerator(slice);
         }

@@ -1,5 +1,4 @@
 using ObleNor.ViewModel.Application.Explorer;
-using OCCTProxy;
 using ScottPlot;
 using ScottPlot.WPF;
 using System;

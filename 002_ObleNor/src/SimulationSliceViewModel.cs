@@ -1,4 +1,3 @@
-using OCCTProxy;
 using ScottPlot.WPF;
 using System;
 using System.Windows.Threading;

@@ -1,8 +1,6 @@
 using ObleNor.ViewModel.Application;
 using ObleNor.ViewModel.Application.Explorer;
 using System.Windows;
-using ObleNor.ViewModel.Simulation;
-using ObleNor.Model;
 using System.Runtime.ConstrainedExecution;
 using System.Windows.Controls;
 using System.Windows.Media;

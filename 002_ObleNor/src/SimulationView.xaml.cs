@@ -1,6 +1,6 @@
-using ObleNor.Model.HelperClasses;
+using ObleNor.ViewModel.Application;
+using System;
 using ObleNor.ViewModel.Application.Explorer;
-using ObleNor.ViewModel.Simulation;
 using log4net;
 using System.Collections.ObjectModel;
 using System.ComponentModel;
@@ -12,7 +12,6 @@ using Point = System.Windows.Point;
 using Description = System.ComponentModel.DescriptionAttribute;
 using System.Security.Cryptography;
 using System.IO;
-using ObleNor.Model;
 using System.Windows.Threading;
 using System.Windows.Shapes;
 using Path = System.Windows.Shapes.Path;
@@ -23,7 +22,6 @@ using Brushes = System.Windows.Media.Brushes;
 using ComboBox = System.Windows.Controls.ComboBox;
 using Image = System.Windows.Controls.Image;
 using CheckBox = System.Windows.Controls.CheckBox;
-using MessageBox = ObleNor.Helpers.ExtendedMessageBox;
 
 
 namespace ObleNor
@@ -48,6 +46,54 @@ namespace ObleNor
         {
             InitializeComponent();
             UIDispatcher = Dispatcher;
+        }
+
+        /// <summary>
+        /// Returns the child list of the project node whose header text is exactly
+        /// "Cross-Sections". This is the same collection object, not a copy. If several nodes
+        /// match, the last one wins. If no project is selected or nothing matches, the result is a
+        /// new empty collection.
+        /// </summary>
+        private ObservableCollection<OCCTItem> GetSlices()
+        {
+            ObservableCollection<OCCTItem> slices = new ObservableCollection<OCCTItem>();
+            // BndObj is never assigned in this class, so the owner must set it before this runs.
+            if (BndObj.ViewModel.SelectionViewModel.LastSelectedProject != null)
+            { 
+                ObservableCollection<TypeSeporatorItem> Items = BndObj.ViewModel.SelectionViewModel.LastSelectedProject.Items;
+                if (Items.Count > 0 && Items != null)
+                {
+                    
+                    foreach (var item in Items)
+                    {
+                        if (item.Header.ToString() == "Cross-Sections")
+                        {
+                            slices = item.Items;
+                        }
+                    }
+                }
+            }
+            return slices;
+        }
+
+        private void OnDropDownOpened(object sender, EventArgs e)
+        {
+
+        }
+
+        private void SimulationView_Loaded(object sender, RoutedEventArgs e)
+        {
+            var dataContext = this.DataContext;
+        }
+
+        private void LastSelectedSectionItem_PropertyChanged(object sender, System.ComponentModel.PropertyChangedEventArgs e)
+        {
+          
+        }
+
+        private void SlicesComboBox_SelectionChanged(object sender, SelectionChangedEventArgs e)
+        {
+            
         }
     }
 }

@@ -1,6 +1,5 @@
 using ObleNor.ViewModel.Application.Explorer;
 using log4net.Repository.Hierarchy;
-using OCCTProxy;
 using System.Collections.ObjectModel;
 using System;
 

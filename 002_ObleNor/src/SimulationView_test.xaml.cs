@@ -4,12 +4,10 @@ using log4net;
 using System.Reflection;
 using System.Windows;
 using System.Windows.Controls;
-using ObleNor.ViewModel.Simulation;
 using Description = System.ComponentModel.DescriptionAttribute;
 using System.Collections.ObjectModel;
 using ObleNor.ViewModel.Application;
 using System.Security.Cryptography;
-using ObleNor.Model;
 using System.Windows.Threading;
 
 

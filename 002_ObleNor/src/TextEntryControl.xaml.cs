@@ -18,8 +18,7 @@ namespace ObleNor
                     return;
 
                 _text = value;
-                // Only IsValid is announced, so validity is re-evaluated on each distinct text.
-                RaisePropertyChanged(nameof(IsValid));
+                RaisePropertyChanged(nameof(Value));
             }
         }
 

@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using ObleNor.Model;
 using System.IO;
 using System.Security.Policy;
 using log4net;

@@ -262,7 +262,7 @@ namespace ObleNor
                          }
                          else if (e.OldValue != null && e.OldValue.GetType().Name.Equals("ShapeItem"))
                          {
-                             ((ShapeItem)e.NewValue).IsSelected = false;
+                             ((ShapeItem)e.OldValue).IsSelected = false;
                          }
 
                          log.Debug("ExplorerViewSelected: " + ShItem.Name);
@@ -337,6 +337,9 @@ namespace ObleNor
                         {
                             
                             Project tempProject = (Project)testVar;
+                            // Project nodes have no IsSelected binding (explorerView.xaml), so
+                            // picking one selects the project, and its viewer tab, here.
+                            tempProject.IsSelected = true;
                             BndObj.ViewModel.SelectionViewModel.LastSelectedItem = tempProject;
                             foreach (var simProj in BndObj.ViewModel.SimulationViewModel.SimulationTabs)
                             {

@@ -8,7 +8,6 @@ using System.Windows;
 using System.Windows.Controls;
 
 using ObleNor.ViewModel.Input;
-using ObleNor.ViewModel.Array;
 
 namespace ObleNor.GeoParameters
 {
@@ -52,6 +51,25 @@ namespace ObleNor.GeoParameters
             Cohesion.PropertyChanged += (a, b) => { updateProperties(a, b, "Cohesion"); copyProppertyToSlice((NumberEntryViewModel)a, "Cohesion"); };
             Sigma3_max.PropertyChanged += (a, b) => { updateProperties(a, b, "Sigma3_max"); copyProppertyToSlice((NumberEntryViewModel)a, "Sigma3_max"); };
 
+        }
+
+        /// <summary>
+        /// Copies the entry's value to the property of the same name on every layer cut from this
+        /// solid, in every cross-section of the project. Each layer then stores it through its own
+        /// handler.
+        /// </summary>
+        public void copyProppertyToSlice(NumberEntryViewModel entry, string propertyName)
+        {
+            foreach (ObleNor.ViewModel.Application.Explorer.SectionItem section in ofShape.Project.Slices)
+            {
+                foreach (SectionPart layer in section.Items)
+                {
+                    if (layer.ofShapeItem == ofShape)
+                    {
+                        ((NumberEntryViewModel)typeof(SectionPartProperties).GetProperty(propertyName).GetValue(layer.Properties)).Value = entry.Value;
+                    }
+                }
+            }
         }
         
         /// <summary>

@@ -22,6 +22,12 @@ namespace ObleNor.ViewModel.Input
             {
                 return _number ?? _default;
             }
+            set
+            {
+                if (object.Equals(_number, value)) return;
+                _number = value;
+                RaisePropertyChanged("Value");
+            }
         }
 
         /// <summary>

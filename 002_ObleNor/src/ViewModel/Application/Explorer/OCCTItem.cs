@@ -451,6 +451,23 @@ namespace ObleNor.ViewModel.Application.Explorer
             }
         }
         /// <summary>
+        /// Passes the new IsSelected state to the 3D view for the items the kernel highlights
+        /// itself: the water table and the boundary surface. Shapes, sections and layers are shown
+        /// through OCCViewer.SelectionChanged by the tree.
+        /// </summary>
+        private void select()
+        {
+            switch (ObjectType)
+            {
+                case ObjectType.WaterTable:
+                    View.SelectWaterTable(_IsSelected);
+                    break;
+                case ObjectType.BoundarySurface:
+                    View.SelectBoundarySurface(_IsSelected);
+                    break;
+            }
+        }
+        /// <summary>
         /// Combines a whole part and a fractional part given in thousandths.
         /// </summary>
         private double convertToDouble(long intPrt, int fracPrt)

@@ -1,7 +1,6 @@
 using System;
 using System.ComponentModel;
 using System.Runtime.CompilerServices;
-using OptimalSlope;
 
 namespace ObleNor.ViewModel.Input.Base {
     /// <summary>
