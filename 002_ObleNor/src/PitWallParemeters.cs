@@ -315,14 +315,14 @@ namespace ObleNor
         }
 
         /// <summary>
-        /// Index 0 writes nothing, so benchDef keeps its previous value. Only an index outside 0–2,
-        /// such as -1 when the selection is cleared, sets None.
+        /// Index 0 and any index outside 0–2, such as -1 when the selection is cleared, set None.
         /// </summary>
         private void Benchs_SelectionChanged(object sender, SelectionChangedEventArgs e)
         {
             switch (Benchs.SelectedIndex)
             {
                 case 0:
+                    BndObj.LastSelectedSectionItem.Properties.benchDef = BenchDef.None;
                     break;
                 case 1:
                     BndObj.LastSelectedSectionItem.Properties.benchDef = BenchDef.BenchNumber;

@@ -709,13 +709,14 @@ namespace ObleNor
                     sectionItem.Items.Add(part);
                     for (int k = 0; k < partPropNames[j].Count; k++)
                     {
-                        // The bench definition is the section's, which passes it on to every layer.
-                        object target = partPropNames[j][k] == "benchDef" ? (object)sectionItem.Properties : part.Properties;
-                        var property = target.GetType().GetProperty(partPropNames[j][k]);
-                        if (property.GetValue(target) is ViewModel.Input.NumberEntryViewModel number)
+                        // A stored bench definition is also the section's, which the benches use.
+                        if (partPropNames[j][k] == "benchDef")
+                            sectionItem.Properties.benchDef = (BenchDef)Enum.Parse(typeof(BenchDef), partPropValues[j][k]);
+                        var property = typeof(SectionPartProperties).GetProperty(partPropNames[j][k]);
+                        if (property.GetValue(part.Properties) is ViewModel.Input.NumberEntryViewModel number)
                             number.Value = double.Parse(partPropValues[j][k], System.Globalization.CultureInfo.InvariantCulture);
                         else
-                            property.SetValue(target, Enum.Parse(property.PropertyType, partPropValues[j][k]));
+                            property.SetValue(part.Properties, Enum.Parse(property.PropertyType, partPropValues[j][k]));
                     }
                 }
 

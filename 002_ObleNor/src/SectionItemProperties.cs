@@ -378,7 +378,7 @@ namespace ObleNor
             Benches_GlobalZ = new List<double>();
             Benches_GlobalX_Start = new List<double>();
             Benches_GlobalX_End = new List<double>();
-            this.WaterDrawerPoints = new WaterDrawerPoints();
+            this.WaterDrawerPoints = new WaterDrawerPoints { SliceItem = section };
 
         }
 
@@ -933,7 +933,7 @@ namespace ObleNor
 
                         // Update Estimated slope height
                         var estimatedSlopeHeight1 = convertToDouble(benchRet[0].ToInt64(), benchRet[1].ToInt32());
-                        if (estimatedSlopeHeight > 0)
+                        if (estimatedSlopeHeight1 > 0)
                             ofSection.Properties.EstimatedSlopeHeight.Value = estimatedSlopeHeight1;
 
                         // Update material order list

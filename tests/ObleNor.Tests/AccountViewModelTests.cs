@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using Amazon;
 using ObleNor;
 using Xunit;
 
@@ -8,15 +9,17 @@ namespace ObleNor.Tests
     public class AccountViewModelTests : IDisposable
     {
         private readonly string credentialsFile = Path.Combine(Path.GetTempPath(), Guid.NewGuid() + ".credentials");
+        private readonly string userProfilesLocation = AWSConfigs.AWSProfilesLocation;
 
+        // The profiles go to a temporary credentials file, never to the user's own.
         public AccountViewModelTests()
         {
-            Environment.SetEnvironmentVariable("AWS_SHARED_CREDENTIALS_FILE", credentialsFile);
+            AWSConfigs.AWSProfilesLocation = credentialsFile;
         }
 
         public void Dispose()
         {
-            Environment.SetEnvironmentVariable("AWS_SHARED_CREDENTIALS_FILE", null);
+            AWSConfigs.AWSProfilesLocation = userProfilesLocation;
             File.Delete(credentialsFile);
         }
 
