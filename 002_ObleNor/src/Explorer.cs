@@ -55,8 +55,8 @@ namespace ObleNor {
       ObservableCollection<SimulationItemViewModel> simTabs =
         ViewModel.SimulationViewModel.SimulationTabs;
       // A simulation tab is paired with its project only by Title matching Header text. If several
-      // titles match, the last one is removed.
-      int removeIndex = 0;
+      // titles match, the last one is removed; if none does, none is.
+      int removeIndex = -1;
       int ind         = 0;
       foreach (SimulationItemViewModel s in simTabs) {
         if (s.Title.ToString().Equals(t.Header.ToString())) {
@@ -66,7 +66,9 @@ namespace ObleNor {
         ind++;
       }
 
-      ViewModel.SimulationViewModel.SimulationTabs.RemoveAt(removeIndex);
+      if (removeIndex >= 0) {
+        ViewModel.SimulationViewModel.SimulationTabs.RemoveAt(removeIndex);
+      }
 
       Items.Remove(t);
       log.Debug($"Removed Tab: {title}");
@@ -141,20 +143,7 @@ namespace ObleNor {
       newProject.IsSelected                        = true;
       ViewModel.SelectionViewModel.SelectedProject = newProject;
 
-      // Simulation tab - create
-      SimulationItemViewModel simulationTab = new SimulationItemViewModel(newProject);
-      ViewModel.SimulationViewModel.SimulationTabs.Add(simulationTab);
-      // The previously selected simulation tab is cleared before the new one is marked, so one tab
-      // stays selected.
-      SimulationItemViewModel tabSelected = ViewModel.SimulationViewModel.SimulationTabSelected;
-      if (tabSelected != null) {
-        tabSelected.IsSelected = false;
-      }
-
-      simulationTab.IsSelected                               = true;
-      ViewModel.SimulationViewModel.SimulationTabSelected    = simulationTab;
-      newProject.SimulationTabs                              = ViewModel.SimulationViewModel.SimulationTabs;
-      ViewModel.SimulationViewModel.IsEnabled                = true;
+      CreateSimulationTab(newProject);
 
       // Unselect all existing projects
       UnselectProjectsAndSetNew(newProject);
@@ -187,8 +176,26 @@ namespace ObleNor {
 
       // Load OCAF to empty new project.
       theProject.LoadWireFrames(ViewModel);
+      CreateSimulationTab(theProject);
 
       return theProject;
+    }
+
+    private void CreateSimulationTab(Project newProject) {
+      // Simulation tab - create
+      SimulationItemViewModel simulationTab = new SimulationItemViewModel(newProject);
+      ViewModel.SimulationViewModel.SimulationTabs.Add(simulationTab);
+      // The previously selected simulation tab is cleared before the new one is marked, so one tab
+      // stays selected.
+      SimulationItemViewModel tabSelected = ViewModel.SimulationViewModel.SimulationTabSelected;
+      if (tabSelected != null) {
+        tabSelected.IsSelected = false;
+      }
+
+      simulationTab.IsSelected                               = true;
+      ViewModel.SimulationViewModel.SimulationTabSelected    = simulationTab;
+      newProject.SimulationTabs                              = ViewModel.SimulationViewModel.SimulationTabs;
+      ViewModel.SimulationViewModel.IsEnabled                = true;
     }
 
     public void OpenProject() {

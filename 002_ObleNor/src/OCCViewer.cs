@@ -20,14 +20,14 @@ namespace ObleNor
         public int? PickStatus { get; set; }
         public int? PickStatusShift { get; set; }
 
-        private string ocafPath;
+        public string OcafPath { get; private set; }
         private int myXmin;
         private int myYmin;
 
         public OCCViewer(ApplicationViewModel avm, string name, string ocafPath)
         {
             AVM = avm;
-            this.ocafPath = ocafPath;
+            OcafPath = ocafPath;
             View = new OCCTProxy(name, ocafPath);
             Dock = DockStyle.Fill;
         }
@@ -37,7 +37,7 @@ namespace ObleNor
         /// </summary>
         public void Save()
         {
-            if (string.IsNullOrEmpty(ocafPath))
+            if (string.IsNullOrEmpty(OcafPath))
             {
                 AVM.SelectionViewModel.LastSelectedProject.SaveAs();
                 return;
@@ -47,7 +47,7 @@ namespace ObleNor
 
         public void SaveAs(string filePath)
         {
-            ocafPath = filePath;
+            OcafPath = filePath;
             View.SetOCAFPath(filePath);
             View.SaveOCAFDoc();
         }

@@ -305,6 +305,7 @@ namespace ObleNor
             Explorer = expl;
             View = proxy;
             myOCCViewer = oCCViewer;
+            SaveLocation = oCCViewer.OcafPath;
             Properties = new ProjectParameters();
             // Shapes and Slices must exist before this step, because the separators wrap those
             // same instances. A shape added to Shapes then shows up under "3D Models".
@@ -899,6 +900,7 @@ namespace ObleNor
                 // OnHeaderChanged before the file is written.
                 this.Header = Path.GetFileNameWithoutExtension(filePath);
                 myOCCViewer.SaveAs(filePath);
+                SaveLocation = filePath;
             }
         }
     }
