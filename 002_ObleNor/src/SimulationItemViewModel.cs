@@ -151,6 +151,10 @@ namespace ObleNor
         {
             SimulationProject = simulationProject;
             Title = SimulationProject.Header.ToString();
+            // The tab is created once the project's slices are loaded; the combo box reads them
+            // from the project.
+            InitialiseSlices();
+            SimulationProject.SimulationSlices = SimulationSlices;
         }
 
         /// <summary>

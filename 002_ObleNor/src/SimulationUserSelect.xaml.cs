@@ -55,7 +55,7 @@ namespace ObleNor
         {
             if (this.AccountVM.CheckUsername())
             {
-                this.AccountVM.Username = this.AccountVM.UsernameToCheck;
+                this.AccountVM.Username.Value = this.AccountVM.UsernameToCheck.Value;
                 UsernameIsSet = true;
                 this.Close();
             }
