@@ -143,7 +143,20 @@ namespace ObleNor {
       newProject.IsSelected                        = true;
       ViewModel.SelectionViewModel.SelectedProject = newProject;
 
-      CreateSimulationTab(newProject);
+      // Simulation tab - create
+      SimulationItemViewModel simulationTab = new SimulationItemViewModel(newProject);
+      ViewModel.SimulationViewModel.SimulationTabs.Add(simulationTab);
+      // The previously selected simulation tab is cleared before the new one is marked, so one tab
+      // stays selected.
+      SimulationItemViewModel tabSelected = ViewModel.SimulationViewModel.SimulationTabSelected;
+      if (tabSelected != null) {
+        tabSelected.IsSelected = false;
+      }
+
+      simulationTab.IsSelected                               = true;
+      ViewModel.SimulationViewModel.SimulationTabSelected    = simulationTab;
+      newProject.SimulationTabs                              = ViewModel.SimulationViewModel.SimulationTabs;
+      ViewModel.SimulationViewModel.IsEnabled                = true;
 
       // Unselect all existing projects
       UnselectProjectsAndSetNew(newProject);
@@ -176,26 +189,8 @@ namespace ObleNor {
 
       // Load OCAF to empty new project.
       theProject.LoadWireFrames(ViewModel);
-      CreateSimulationTab(theProject);
 
       return theProject;
-    }
-
-    private void CreateSimulationTab(Project newProject) {
-      // Simulation tab - create
-      SimulationItemViewModel simulationTab = new SimulationItemViewModel(newProject);
-      ViewModel.SimulationViewModel.SimulationTabs.Add(simulationTab);
-      // The previously selected simulation tab is cleared before the new one is marked, so one tab
-      // stays selected.
-      SimulationItemViewModel tabSelected = ViewModel.SimulationViewModel.SimulationTabSelected;
-      if (tabSelected != null) {
-        tabSelected.IsSelected = false;
-      }
-
-      simulationTab.IsSelected                               = true;
-      ViewModel.SimulationViewModel.SimulationTabSelected    = simulationTab;
-      newProject.SimulationTabs                              = ViewModel.SimulationViewModel.SimulationTabs;
-      ViewModel.SimulationViewModel.IsEnabled                = true;
     }
 
     public void OpenProject() {
