@@ -722,8 +722,7 @@ namespace ObleNor
         /// <summary>
         /// This appends to the current row value rather than replacing it, so the row should be
         /// empty beforehand. Example: values 4 and 6 with N_Segments 3 give "4,6,-98,-98". When
-        /// there are N_Segments + 1 or more values, no padding is added and the row ends with a
-        /// comma.
+        /// there are N_Segments + 1 or more values, no padding is added.
         /// </summary>
         public void WriteVectorProperty(string propertyName, List<double> propertyValues)
         {
@@ -744,6 +743,7 @@ namespace ObleNor
                     InputMatrix[propertyName] += ",-98";
                 }
             }
+            InputMatrix[propertyName] = InputMatrix[propertyName].TrimEnd(',');
 
             string cu = InputMatrix["Cohesion"];
             string phi = InputMatrix["Phi"];

@@ -220,17 +220,17 @@ namespace ObleNor
                 var (X, Z) = RemoveDuplicatesAndSync(Topo_Layer_X, Topo_Layer_Z);
 
 
-                // After deduplication the second row is the same list object as the first, so this
-                // loop trims that list twice. A six-point row [a,b,c,d,e,f] ends as [c,d]. X and Z
-                // are trimmed alike, so they stay paired.
-                foreach (var segment in X)
+                // After deduplication the second row is the same list object as the first, so each
+                // distinct row is trimmed once: [a,b,c,d,e,f] ends as [b,c,d,e]. X and Z are
+                // trimmed alike, so they stay paired.
+                foreach (var segment in X.Distinct())
                 {
                    if(segment.Count > 0) segment.RemoveAt(0);
 
                     if (segment.Count > 0) segment.RemoveAt(segment.Count - 1);
                 }
 
-                foreach (var segment in Z)
+                foreach (var segment in Z.Distinct())
                 {
                     if (segment.Count > 0) segment.RemoveAt(0);
                     if (segment.Count > 0) segment.RemoveAt(segment.Count - 1);
