@@ -73,6 +73,7 @@ namespace ObleNor
                 else if (this.Types.SelectedIndex == 2) model = StrengthModel.Mohr_Coulomb;
 
                 BndObj.LastSelectedShape.Properties.strengthModel = model;
+                BndObj.LastSelectedShape.Properties.MaterialPropertyType = model;
                 setStrengthModelVisibility(model);
             }
         }

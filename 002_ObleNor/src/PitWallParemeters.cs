@@ -107,6 +107,8 @@ namespace ObleNor
                         // That pushes the crest state to OCAF, and unchecking also erases crest
                         // and intersection points from the view.
                         DisplayCrest.IsChecked = BndObj.LastSelectedSectionItem.Properties.DisplayCrestChecked;
+                        // Likewise the slope side toggle and its image follow the section's side.
+                        LeftRightSelection.IsChecked = BndObj.LastSelectedSectionItem.Properties.SlopeSide;
                     }
                     catch (Exception ex)
                     {

@@ -238,9 +238,8 @@ namespace ObleNor.GeoParameters
                 {
                     _MaterialPropertyType = value;
                     RaisePropertyChanged("MaterialPropertyType");
-                    // The choice is raised to the UI but not written to the shape's document; each
-                    // change only logs an error.
-                    log.Error("MaterialPropertyType not saved to OCAF");
+                    // Stored as the number LoadRockProperties reads: 1 Hoek-Brown, 2 Mohr-Coulomb.
+                    ofShape.View.setShapeOCAFProperties((IntPtr)(long)ofShape.tag, "MaterialPropertyType", (int)value);
                 }
             } }
 
